@@ -19,10 +19,11 @@ namespace ZwStart
                 for (var i = 0; i < cads.Length; i++)
                 {
                     var cad = cads[i].Cad;
+                    var defaultProfile = cad.DefaultProfile;
                     Console.WriteLine($"{i}: {cad.DisplayName}");
                     foreach (var profile in cad.ProfileNames)
                     {
-                        var mark = string.Equals(profile, cad.DefaultProfile, StringComparison.OrdinalIgnoreCase) ? " (default)" : "";
+                        var mark = string.Equals(profile, defaultProfile, StringComparison.OrdinalIgnoreCase) ? " (default)" : "";
                         Console.WriteLine($"    {profile}{mark}");
                     }
                 }
