@@ -73,7 +73,7 @@ namespace ZwStart.Cad
             }
             catch (Exception)
             {
-                return new ICad[0];
+                return list;
             }
         }
         
