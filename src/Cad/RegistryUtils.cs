@@ -6,15 +6,15 @@ namespace ZwStart.Cad
 {
     public static class RegistryUtils
     {
-        public static string[] GetSubKeys(this RegistryKey parentKey, int deepth = 1)
+        public static string[] GetSubKeys(this RegistryKey parentKey, int depth = 1)
         {
             // A depth below 1 gives an empty array rather than the parent's own name.
-            if (deepth < 1)
+            if (depth < 1)
             {
                 return new string[0];
             }
 
-            if (deepth == 1)
+            if (depth == 1)
             {
                 return parentKey.GetSubKeyNames();
             }
@@ -30,7 +30,7 @@ namespace ZwStart.Cad
                     if (curKey == null) continue;
                     // Recursion lowers the depth by one, so names at the requested depth come back
                     // relative to parentKey.
-                    var keys = curKey.GetSubKeys(deepth - 1);
+                    var keys = curKey.GetSubKeys(depth - 1);
                     list.AddRange(keys.Select(k => curKeyName + "\\" + k));
                 }
             }
