@@ -51,20 +51,19 @@ namespace ZwStart.Cad
                     // "a\b\c" for the split below.
                     foreach (string key in zwsoftKey.GetSubKeys(3))
                     {
-                        using (var gjzKey = zwsoftKey.OpenSubKey(key))
+                        using (var cadKey = zwsoftKey.OpenSubKey(key))
                         {
-                            string cadInstallLocation = gjzKey?.GetValue("Location")?.ToString();
+                            string cadInstallLocation = cadKey?.GetValue("Location")?.ToString();
                             if (cadInstallLocation == null) continue;
                             // A key only counts as an install if ZWCAD.EXE exists in its Location
                             // folder; stale registry entries are skipped.
                             if (System.IO.File.Exists(System.IO.Path.Combine(cadInstallLocation, "ZWCAD.EXE")))
                             {
-                                var temp = key.Split('\\');
-                                // A depth-3 path splits into exactly three parts, so temp[0..2]
+                                var parts = key.Split('\\');
+                                // A depth-3 path splits into exactly three parts, so parts[0..2]
                                 // are always present; a trailing backslash is dropped from the
                                 // location.
-                                var z = new Cad("ZWSOFT", temp[0], temp[1], temp[2], x64, cadInstallLocation.TrimEnd('\\'));
-                                list.Add(z);
+                                list.Add(new Cad("ZWSOFT", parts[0], parts[1], parts[2], x64, cadInstallLocation.TrimEnd('\\')));
                             }
                         }
                     }
