@@ -18,12 +18,12 @@ namespace ZwStart.Cad
             try
             {
                 var list = new List<ICad>();
-                list.AddRange(GetInstalledZwcads(Microsoft.Win32.RegistryView.Registry32));
+                list.AddRange(GetInstalledZwCads(Microsoft.Win32.RegistryView.Registry32));
                 // The 64-bit view is read only on a 64-bit OS; on 32-bit both views would return
                 // the same keys.
                 if (Environment.Is64BitOperatingSystem)
                 {
-                    list.AddRange(GetInstalledZwcads(Microsoft.Win32.RegistryView.Registry64));
+                    list.AddRange(GetInstalledZwCads(Microsoft.Win32.RegistryView.Registry64));
                 }
                 return list;
             }
@@ -34,7 +34,7 @@ namespace ZwStart.Cad
             }
         }
 
-        private static IEnumerable<ICad> GetInstalledZwcads(Microsoft.Win32.RegistryView registryView)
+        private static IEnumerable<ICad> GetInstalledZwCads(Microsoft.Win32.RegistryView registryView)
         {
             var list = new List<ICad>();
             bool x64 = registryView == Microsoft.Win32.RegistryView.Registry64;
